@@ -51,7 +51,7 @@ namespace Pritatro.RmConfigModeReadinessHelper
             FailureReason |= reason;
 
             // Determine if any requirement is installed RM Server
-            if (null != minimumSupportedCodeplugVersion && 0 < (reason & FailureReasons.ProductSupportedCodeplugVersion))
+            if (null != minimumSupportedCodeplugVersion && 0 < (reason & FailureReasons.CodeplugVersionNotSupported))
             {
                 // Save
                 _minimumSupportedCodeplugVersion = minimumSupportedCodeplugVersion;
