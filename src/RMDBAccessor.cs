@@ -45,12 +45,14 @@ namespace Pritatro.RmConfigModeReadinessHelper
                     FirmwareVersion = row.Field<string>("WorkingCodeplugFirmwareVersion"),
                     TemplateName = row.Field<string>("WorkingTemplateName"),
                     Comment = row.Field<string>("RadioComment"),                        
-                    LastJobStatus =  row.Field<JobStatus?>("LastJobStatus"),
-                    WorkingProductFamily = row.Field<ProductFamily?>("WorkingTemplateProductFamily"),
+                    // The enum columns hold int; Mono unboxes a nullable enum only from that enum,
+                    // so they are read as int? and cast.
+                    LastJobStatus =  (JobStatus?)row.Field<int?>("LastJobStatus"),
+                    WorkingProductFamily = (ProductFamily?)row.Field<int?>("WorkingTemplateProductFamily"),
                     WorkingCodeplugVersion = row.Field<string>("WorkingCodeplugVersion"),
                     RadioUuid = row.Field<Guid>("RadioUuid"),                    
                     CurrentCodeplugFileUuid = row.Field<Guid?>("CurrentCodeplugFileUuid"),
-                    CurrentProductFamily = row.Field<ProductFamily?>("CurrentTemplateProductFamily"),
+                    CurrentProductFamily = (ProductFamily?)row.Field<int?>("CurrentTemplateProductFamily"),
                     CurrentCodeplugVersion = row.Field<string>("CurrentCodeplugVersion"),
                     CurrentCodeplugUuid = row.Field<Guid?>("CurrentCodeplugUuid"),    
                     WorkingCodeplugUuid = row.Field<Guid?>("WorkingCodeplugUuid"),
@@ -81,7 +83,7 @@ namespace Pritatro.RmConfigModeReadinessHelper
                     Comment = row.Field<string>("Comment"),
                     CodeplugVersion = row.Field<string>("CodeplugVersion"),
                     TemplateUuid = row.Field<Guid>("TemplateUuid"),
-                    ProductFamily = row.Field<ProductFamily?>("ProductFamily"),
+                    ProductFamily = (ProductFamily?)row.Field<int?>("ProductFamily"),
                     RadioReferencedCount = row.Field<int>("RadioRefCount")
                 }).ToList();
             }

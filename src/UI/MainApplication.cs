@@ -255,8 +255,10 @@ namespace Pritatro.RmConfigModeReadinessHelper.UI
             //Sorting functionality
 
             List<RadioResultItem> results = (List<RadioResultItem>)resultsGrid.DataSource;
-            // The first argument is the column name, and the second is the SortOrder.
-            results.Sort(new RadioResultItemComparer((string)arguments[0], (SortOrder)arguments[1]));
+            // The first argument is the column name, and the second is the SortOrder. The comparer
+            // takes the bound property's name, which Mono does not give auto-generated columns as
+            // their name.
+            results.Sort(new RadioResultItemComparer(resultsGrid.Columns[(string)arguments[0]].DataPropertyName, (SortOrder)arguments[1]));
 
             e.Result = new List<object>() { results, arguments[0], arguments[1] };
         }
