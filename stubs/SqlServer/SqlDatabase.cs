@@ -88,28 +88,25 @@ namespace SqlServerStandIn
                 using (var command = new SqliteCommand(Translate(sql), _connection))
                 using (SqliteDataReader reader = command.ExecuteReader())
                 {
-                    var values = new List<object[]>();
+                    // The types are taken on the first row, where an expression's value shows its
+                    // type, or after the last where there is none.
                     while (reader.Read())
                     {
-                        if (result.Types.Count == 0)
+                        if (result.Rows.Count == 0)
                         {
                             AddColumns(reader, result);
                         }
                         var row = new object[reader.FieldCount];
                         reader.GetValues(row);
-                        values.Add(row);
-                    }
-                    if (result.Types.Count == 0)
-                    {
-                        AddColumns(reader, result);
-                    }
-                    foreach (object[] row in values)
-                    {
                         for (int i = 0; i < row.Length; i++)
                         {
                             row[i] = Convert(row[i], result.Types[i]);
                         }
                         result.Rows.Add(row);
+                    }
+                    if (result.Rows.Count == 0)
+                    {
+                        AddColumns(reader, result);
                     }
                     result.RecordsAffected = reader.RecordsAffected;
                 }
