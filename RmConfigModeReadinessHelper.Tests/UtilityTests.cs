@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Pritatro.RmConfigModeReadinessHelper.BusinessLogics;
 using Xunit;
 
@@ -43,6 +44,18 @@ namespace Pritatro.RmConfigModeReadinessHelper.Tests
             Assert.Equal("SN1", record.Radio.SerialNumber);
             Assert.Equal(FailureReasons.HasOngoingJob | FailureReasons.HasPendingChange | FailureReasons.CodeplugVersionNotSupported, record.AnalysisResult.FailureReason);
             Assert.Equal("13.02", record.AnalysisResult.MinimumSupportedCodeplugVersion);
+        }
+
+        [Fact]
+        public void TwoSavesInTheSameMinuteGetTwoFiles()
+        {
+            var radios = new List<RadioInfo>() { new RadioInfo() { SerialNumber = "SN2" } };
+
+            string first = Utility.SerializeRadioInfoToFile(radios, "twice");
+            string second = Utility.SerializeRadioInfoToFile(radios, "twice");
+            Assert.NotEqual(first, second);
+            Assert.True(File.Exists(first));
+            Assert.True(File.Exists(second));
         }
 
         [Fact]

@@ -288,9 +288,9 @@ namespace Pritatro.RmConfigModeReadinessHelper
             // working directory.
             Directory.CreateDirectory(ResultFolder);
             string jsonFilePath = string.Empty;
-            // For example prefixes ("radio", null) at 2:05 PM give "Result\radio__2-05PM"; a null
-            // prefix still adds an extra underscore.
-            string prefix = ResultFolder + "\\" + string.Join("_", prefixes) + "_" +
+            // For example prefixes ("radio", null) at 2:05 PM give "Result\radio__2-05PM" on Windows
+            // ("Result/radio__2-05PM" under Mono); a null prefix still adds an extra underscore.
+            string prefix = Path.Combine(ResultFolder, string.Join("_", prefixes)) + "_" +
                 System.DateTime.Now.ToShortTimeString().Replace(":", "-").Replace(" ", string.Empty);
 
             // Adds _1, _2 and so on until the name is free, so two saves in the same minute do not
