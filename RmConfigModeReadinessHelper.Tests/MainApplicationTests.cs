@@ -37,11 +37,7 @@ namespace Pritatro.RmConfigModeReadinessHelper.Tests
         {
             using (var window = new MainApplication())
             {
-                window.Show();
-                DataGridView grid = AllControls(window).OfType<DataGridView>().Single();
-                var status = new ServerStatus(ServerInstanceStatuses.R2DotXServerInstanceFound, ServerDbStatuses.Found, "2.1.0");
-                List<RadioResultItem> radios = new[] { "B", "C", "A" }.Select(serial => new RadioResultItem(serial, "M", "A", "F", "C", "T", null, null)).ToList();
-                new DbAnalysisResultHandlerForUi(grid).Handle(new DBAnalysisResult(status, radios, 0, 3, 0, 0));
+                DataGridView grid = ShowWithRadios(window, "B", "C", "A");
                 int column = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "Serial Number").Index;
 
                 typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[]
@@ -60,6 +56,43 @@ namespace Pritatro.RmConfigModeReadinessHelper.Tests
                 Assert.Equal(SortOrder.Ascending, grid.Columns[column].HeaderCell.SortGlyphDirection);
                 window.Close();
             }
+        }
+
+        [Fact]
+        public void RowHeaderClickSelectsItsRowAndCornerClickSelectsAll()
+        {
+            using (var window = new MainApplication())
+            {
+                DataGridView grid = ShowWithRadios(window, "A", "B", "C", "D");
+
+                typeof(DataGridView).GetMethod("OnRowHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[]
+                {
+                    new DataGridViewCellMouseEventArgs(-1, 2, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0))
+                });
+                Assert.Equal(DataGridViewSelectionMode.RowHeaderSelect, grid.SelectionMode);
+                Assert.Equal(2, Assert.Single(grid.SelectedRows.Cast<DataGridViewRow>()).Index);
+
+                // Mono's grid raises no click for the upper-left corner, so the handler is called as .NET's grid does.
+                typeof(MainApplication).GetMethod("ResultsGrid_CellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[]
+                {
+                    grid, new DataGridViewCellMouseEventArgs(-1, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0))
+                });
+                Assert.Equal(grid.RowCount * grid.ColumnCount, grid.SelectedCells.Count);
+                window.Close();
+            }
+        }
+
+        /// <summary>
+        /// Shows the window and fills its grid through DbAnalysisResultHandlerForUi, a radio a serial number.
+        /// </summary>
+        private static DataGridView ShowWithRadios(MainApplication window, params string[] serials)
+        {
+            window.Show();
+            DataGridView grid = AllControls(window).OfType<DataGridView>().Single();
+            var status = new ServerStatus(ServerInstanceStatuses.R2DotXServerInstanceFound, ServerDbStatuses.Found, "2.1.0");
+            List<RadioResultItem> radios = serials.Select(serial => new RadioResultItem(serial, "M", "A", "F", "C", "T", null, null)).ToList();
+            new DbAnalysisResultHandlerForUi(grid).Handle(new DBAnalysisResult(status, radios, 0, radios.Count, 0, 0));
+            return grid;
         }
 
         private static IEnumerable<Control> AllControls(Control parent)
