@@ -40,10 +40,7 @@ namespace Pritatro.RmConfigModeReadinessHelper.Tests
                 DataGridView grid = ShowWithRadios(window, "B", "C", "A");
                 int column = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "Serial Number").Index;
 
-                typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[]
-                {
-                    new DataGridViewCellMouseEventArgs(column, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0))
-                });
+                CallNonPublic(grid, "OnColumnHeaderMouseClick", LeftClick(column, -1));
 
                 // The sort runs on a BackgroundWorker; its completion binds the sorted list again.
                 Func<string> shown = () => string.Join(",", grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[column].Value));
@@ -65,18 +62,12 @@ namespace Pritatro.RmConfigModeReadinessHelper.Tests
             {
                 DataGridView grid = ShowWithRadios(window, "A", "B", "C", "D");
 
-                typeof(DataGridView).GetMethod("OnRowHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[]
-                {
-                    new DataGridViewCellMouseEventArgs(-1, 2, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0))
-                });
+                CallNonPublic(grid, "OnRowHeaderMouseClick", LeftClick(-1, 2));
                 Assert.Equal(DataGridViewSelectionMode.RowHeaderSelect, grid.SelectionMode);
                 Assert.Equal(2, Assert.Single(grid.SelectedRows.Cast<DataGridViewRow>()).Index);
 
                 // Mono's grid raises no click for the upper-left corner, so the handler is called as .NET's grid does.
-                typeof(MainApplication).GetMethod("ResultsGrid_CellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[]
-                {
-                    grid, new DataGridViewCellMouseEventArgs(-1, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0))
-                });
+                CallNonPublic(window, "ResultsGrid_CellMouseClick", grid, LeftClick(-1, -1));
                 Assert.Equal(grid.RowCount * grid.ColumnCount, grid.SelectedCells.Count);
                 window.Close();
             }
@@ -93,6 +84,16 @@ namespace Pritatro.RmConfigModeReadinessHelper.Tests
             List<RadioResultItem> radios = serials.Select(serial => new RadioResultItem(serial, "M", "A", "F", "C", "T", null, null)).ToList();
             new DbAnalysisResultHandlerForUi(grid).Handle(new DBAnalysisResult(status, radios, 0, radios.Count, 0, 0));
             return grid;
+        }
+
+        private static DataGridViewCellMouseEventArgs LeftClick(int column, int row)
+        {
+            return new DataGridViewCellMouseEventArgs(column, row, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+        }
+
+        private static void CallNonPublic(object target, string method, params object[] arguments)
+        {
+            target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, arguments);
         }
 
         private static IEnumerable<Control> AllControls(Control parent)
