@@ -11,6 +11,8 @@ namespace Pritatro.RmConfigModeReadinessHelper.Tests
         {
             Assert.Equal("[#100] The argument {0} is null.",
                 PopupMessager.GetDescription(new GenericException(GenericErrorCodes.ArgumentIsNull, "x")));
+            // A code with no resource entry gives its number alone.
+            Assert.Equal("[#999] ", PopupMessager.GetDescription((GenericErrorCodes)999));
         }
 
         [Fact]

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Pritatro.RmConfigModeReadinessHelper.Properties;
 using Pritatro.RmConfigModeReadinessHelper.UI;
@@ -28,6 +30,11 @@ namespace Pritatro.RmConfigModeReadinessHelper.Tests
                 Label intro = Assert.Single(controls.OfType<Label>(), l => l.Text == Resource.ToolDescription);
                 Assert.StartsWith("To prepare for an upgrade to RM version 2.x", intro.Text);
                 Assert.Single(controls.OfType<Button>(), b => b.Text == "Analyze");
+
+                // With .NET's cross-thread check on, as under a debugger, the analysis worker's body touches no control.
+                var analysis = new DoWorkEventArgs(null);
+                OnAnotherThreadWithCrossThreadCheck(() => CallNonPublic(window, "LoadBWorker_DoWork", null, analysis));
+                Assert.IsType<DBAnalysisResult>(analysis.Result);
                 window.Close();
             }
         }
@@ -38,7 +45,11 @@ namespace Pritatro.RmConfigModeReadinessHelper.Tests
             using (var window = new MainApplication())
             {
                 DataGridView grid = ShowWithRadios(window, "B", "C", "A");
+                var painted = (List<RadioResultItem>)grid.DataSource;
                 int column = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "Serial Number").Index;
+                // With .NET's cross-thread check on, as under a debugger, the worker's body touches no control.
+                OnAnotherThreadWithCrossThreadCheck(() => CallNonPublic(window, "SortBWorker_DoWork", null,
+                    new DoWorkEventArgs(new List<object> { grid.Columns[column].Name, SortOrder.Descending })));
 
                 CallNonPublic(grid, "OnColumnHeaderMouseClick", LeftClick(column, -1));
 
@@ -51,6 +62,8 @@ namespace Pritatro.RmConfigModeReadinessHelper.Tests
                 }
                 Assert.Equal("A,B,C", shown());
                 Assert.Equal(SortOrder.Ascending, grid.Columns[column].HeaderCell.SortGlyphDirection);
+                // The worker sorted a copy: the list that the grid painted from meanwhile kept its order.
+                Assert.Equal("B,C,A", string.Join(",", painted.Select(r => r.SerialNumber)));
                 window.Close();
             }
         }
@@ -69,6 +82,11 @@ namespace Pritatro.RmConfigModeReadinessHelper.Tests
                 // Mono's grid raises no click for the upper-left corner, so the handler is called as .NET's grid does.
                 CallNonPublic(window, "ResultsGrid_CellMouseClick", grid, LeftClick(-1, -1));
                 Assert.Equal(grid.RowCount * grid.ColumnCount, grid.SelectedCells.Count);
+
+                // A header click on a grid with no rows, which has no current cell.
+                ShowWithRadios(window);
+                CallNonPublic(window, "ResultsGrid_CellMouseClick", grid, LeftClick(0, -1));
+                Assert.Equal(DataGridViewSelectionMode.CellSelect, grid.SelectionMode);
                 window.Close();
             }
         }
@@ -94,6 +112,19 @@ namespace Pritatro.RmConfigModeReadinessHelper.Tests
         private static void CallNonPublic(object target, string method, params object[] arguments)
         {
             target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, arguments);
+        }
+
+        private static void OnAnotherThreadWithCrossThreadCheck(Action action)
+        {
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                Task.Run(action).GetAwaiter().GetResult();
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = false;
+            }
         }
 
         private static IEnumerable<Control> AllControls(Control parent)

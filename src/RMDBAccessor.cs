@@ -292,8 +292,8 @@ namespace Pritatro.RmConfigModeReadinessHelper
             // Selects the instanceID property of SQL Server engine services (SQLServiceType 1)
             // only.
             string wmiQueryString = "select * from SqlServiceAdvancedProperty where SQLServiceType = 1 and PropertyName = 'instanceID'";
-            ManagementObjectSearcher getSqlService = new ManagementObjectSearcher(wmiNameSpace, wmiQueryString);
-            ManagementObjectCollection collectionOfSqlServices = getSqlService.Get();
+            using ManagementObjectSearcher getSqlService = new ManagementObjectSearcher(wmiNameSpace, wmiQueryString);
+            using ManagementObjectCollection collectionOfSqlServices = getSqlService.Get();
             if (collectionOfSqlServices.Count == 0)
             {
                 return ServerInstanceStatuses.None;
@@ -349,8 +349,9 @@ namespace Pritatro.RmConfigModeReadinessHelper
 
             try
             {
-                ManagementClass ms = new ManagementClass(new ManagementScope(nameSpace), new ManagementPath(@"__namespace"), null);
-                foreach (ManagementObject prop in ms.GetInstances())
+                using ManagementClass ms = new ManagementClass(new ManagementScope(nameSpace), new ManagementPath(@"__namespace"), null);
+                using ManagementObjectCollection namespaces = ms.GetInstances();
+                foreach (ManagementObject prop in namespaces)
                 {
                     sqlWmiVersions.Add(prop["Name"].ToString());
                 }

@@ -6,13 +6,13 @@ namespace Pritatro.RmConfigModeReadinessHelper.Diagnostics
     {
         /// <summary>
         /// Resolves in two steps: the enum name is looked up, and if its value is itself a resource
-        /// key, that second value wins.
+        /// key, that second value wins. A name with no entry gives null.
         /// </summary>
         public static string GetResource(GenericErrorCodes errorCode)
         {
             string key = errorCode.ToString();
             string resource = Resource.ResourceManager.GetString(key);
-            string formatResource = Resource.ResourceManager.GetString(resource);
+            string formatResource = resource == null ? null : Resource.ResourceManager.GetString(resource);
             if (!string.IsNullOrEmpty(formatResource))
             {
                 resource = formatResource;

@@ -158,8 +158,7 @@ namespace Pritatro.RmConfigModeReadinessHelper.UI
                 ExceptionReceiver.Receive(new GenericException(GenericErrorCodes.ArgumentIsNull, "PopulateRadiosGrid(ResultsGrid)"));
                 return;
             }
-            // The grid is bound to a copy, so a later in-place sort changes this copy and not the
-            // caller's list.
+            // The grid is bound to a copy, so a later sort does not change the caller's list.
             List<RadioResultItem> results = new List<RadioResultItem>(radios);
 
             ResultsGrid.DataSource = results;

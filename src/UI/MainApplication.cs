@@ -52,6 +52,9 @@ namespace Pritatro.RmConfigModeReadinessHelper.UI
             // The button stays disabled until the completed handler runs, because RunWorkerAsync
             // throws if the worker is already busy.
             refreshButton.Enabled = false;
+            // The wait cursor is set here, on the UI thread, and cleared in the completed
+            // handler's finally block.
+            Application.UseWaitCursor = true;
             loadBWorker.RunWorkerAsync();
         }
 
@@ -66,7 +69,11 @@ namespace Pritatro.RmConfigModeReadinessHelper.UI
             }
             //everything else
             resultsGrid.SelectionMode = DataGridViewSelectionMode.CellSelect;
-            resultsGrid.CurrentCell.Selected = true;
+            // A grid with no rows has no current cell.
+            if (resultsGrid.CurrentCell != null)
+            {
+                resultsGrid.CurrentCell.Selected = true;
+            }
         }
 
         private void ResultsGrid_RowHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
@@ -79,8 +86,6 @@ namespace Pritatro.RmConfigModeReadinessHelper.UI
 
         private void LoadBWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            // The wait cursor is cleared in the completed handler's finally block.
-            Application.UseWaitCursor = true;
             e.Result = controller.AnalyzeDatabase();
         }
 
@@ -242,19 +247,20 @@ namespace Pritatro.RmConfigModeReadinessHelper.UI
             {
                 ExceptionReceiver.ReceiveAndShowDialog(new GenericException(GenericErrorCodes.SortIssue, "ResultsGrid_ColumnHeaderMouseClick", ex));
             }
-            // This clears the cursor right after starting the worker. The worker then sets it
-            // again on its own thread.
-            Application.UseWaitCursor = false;
+            // The cursor waits while the worker runs, and its completed handler clears it; a sort
+            // that did not start clears it here.
+            Application.UseWaitCursor = sortBWorker.IsBusy;
         }
 
         private void SortBWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            Application.UseWaitCursor = true;
             List<object> arguments = (List<object>)e.Argument;
 
             //Sorting functionality
 
-            List<RadioResultItem> results = (List<RadioResultItem>)resultsGrid.DataSource;
+            // A copy is sorted, so the list that the grid paints from is not reordered on this
+            // thread; the completed handler binds the copy.
+            List<RadioResultItem> results = new List<RadioResultItem>((List<RadioResultItem>)resultsGrid.DataSource);
             // The first argument is the column name, and the second is the SortOrder. The comparer
             // takes the bound property's name, which Mono does not give auto-generated columns as
             // their name.
