@@ -48,6 +48,7 @@ namespace Pritatro.RmConfigModeReadinessHelper.Tests
                 var painted = (List<RadioResultItem>)grid.DataSource;
                 int column = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "Serial Number").Index;
                 // With .NET's cross-thread check on, as under a debugger, the worker's body touches no control.
+                // It runs before the click: Mono checks only while the window's cursor is still its first one.
                 OnAnotherThreadWithCrossThreadCheck(() => CallNonPublic(window, "SortBWorker_DoWork", null,
                     new DoWorkEventArgs(new List<object> { grid.Columns[column].Name, SortOrder.Descending })));
 
