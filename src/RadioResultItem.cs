@@ -18,7 +18,7 @@ namespace Pritatro.RmConfigModeReadinessHelper
         /// <summary>
         /// These constants feed the DisplayName attributes, which the grid shows as column headers.
         /// </summary>
-        private const string modelNUmber = "Model Number";
+        private const string modelNumber = "Model Number";
         private const string radioAlias = "Radio Alias";
         private const string fwVersion = "Firmware Version";
         private const string cpVersion = "Codeplug Version";
@@ -44,7 +44,7 @@ namespace Pritatro.RmConfigModeReadinessHelper
         /// <summary>
         /// model number
         /// </summary>
-        [DisplayName(modelNUmber)]
+        [DisplayName(modelNumber)]
         public string ModelNumber { get; private set; }
 
         /// <summary>

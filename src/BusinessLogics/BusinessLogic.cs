@@ -13,8 +13,8 @@ namespace Pritatro.RmConfigModeReadinessHelper.BusinessLogics
     {
         public IRecordList Analyze(List<RadioInfo> radios)
         {
-            List<IRecord> sortedRecords = new List<IRecord>();
-            int UndeterminedRecordsCount = 0;
+            List<IRecord> failedRecords = new List<IRecord>();
+            int undeterminedRecordsCount = 0;
             // A null list is reported and yields an empty result with a count of zero, not an
             // exception.
             if (radios == null)
@@ -28,24 +28,24 @@ namespace Pritatro.RmConfigModeReadinessHelper.BusinessLogics
                     try
                     {
                         Record record = new Record(radio);
-                        // Records that pass every check are left out; sortedRecords holds failures
+                        // Records that pass every check are left out; failedRecords holds failures
                         // only.
                         if (!Analyzer.Instance.Analyze(record))
                         {
-                            sortedRecords.Add(record);
+                            failedRecords.Add(record);
                         }
                     }
                     catch (Exception exception)
                     {
                         // A record that throws is counted as undetermined, reported, and skipped,
                         // so one bad record does not stop the loop.
-                        ++UndeterminedRecordsCount;
+                        ++undeterminedRecordsCount;
                         ExceptionReceiver.Receive(exception);
                     }
                 }
             }
 
-            return new RecordList(sortedRecords, UndeterminedRecordsCount);
+            return new RecordList(failedRecords, undeterminedRecordsCount);
         }
 
         /// <summary>
@@ -53,8 +53,8 @@ namespace Pritatro.RmConfigModeReadinessHelper.BusinessLogics
         /// </summary>
         public IRecordList Analyze(List<TemplateInfo> templates)
         {
-            List<IRecord> sortedRecords = new List<IRecord>();
-            int UndeterminedRecordsCount = 0;
+            List<IRecord> failedRecords = new List<IRecord>();
+            int undeterminedRecordsCount = 0;
             if (templates == null)
             {
                 ExceptionReceiver.Receive(new GenericException(GenericErrorCodes.ArgumentIsNull, "Analyze(templates)"));
@@ -68,18 +68,18 @@ namespace Pritatro.RmConfigModeReadinessHelper.BusinessLogics
                         Record record = new Record(template);
                         if (!Analyzer.Instance.Analyze(record))
                         {
-                            sortedRecords.Add(record);
+                            failedRecords.Add(record);
                         }
                     }
                     catch (Exception exception)
                     {
-                        ++UndeterminedRecordsCount;
+                        ++undeterminedRecordsCount;
                         ExceptionReceiver.Receive(exception);
                     }
                 }
             }
 
-            return new RecordList(sortedRecords, UndeterminedRecordsCount);
+            return new RecordList(failedRecords, undeterminedRecordsCount);
         }
     }
 }

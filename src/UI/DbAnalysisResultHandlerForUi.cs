@@ -50,22 +50,22 @@ namespace Pritatro.RmConfigModeReadinessHelper.UI
             {
                 PopulateRadiosGrid(dbAnalysisResult.UnconvertibleRadios);
             }
-            // True means no problem was found. Any problem message clears it, so "all radios OK"
-            // shows only when nothing else was written.
-            bool badResults = true;
+            // Any problem message clears it, so "all radios OK" shows only when nothing else was
+            // written.
+            bool noProblemFound = true;
             if (dbAnalysisResult.UnconvertibleRadios != null && dbAnalysisResult.UnconvertibleRadios.Any())
             {
                 // The first argument is the count of unconvertible radios and the second is the
                 // total. For example, 3 and 120 fill the two placeholders as 3 and 120.
                 textContents = AppendLine(textContents, String.Format(Utility.DefaultCultureInfo, Resource.UnconvertedRadios, dbAnalysisResult.UnconvertibleRadios.Count, dbAnalysisResult.TotalRadios));
-                badResults = false;
+                noProblemFound = false;
             }
 
             // Check unconverted templates
             if (dbAnalysisResult.UnconvertibleTemplates > 0)
             {
                 textContents = AppendLine(textContents, String.Format(Utility.DefaultCultureInfo, Resource.UnconvertedTemplatesMessage, dbAnalysisResult.UnconvertibleTemplates));
-                badResults = false;
+                noProblemFound = false;
             }
 
             // Check unanalyzed radios and templates
@@ -83,10 +83,10 @@ namespace Pritatro.RmConfigModeReadinessHelper.UI
                 // Both unanalyzed counts share one paragraph, joined by a space instead of a blank
                 // line.
                 textContents = AppendLine(textContents, String.Join(" ", unanalyzedTextItems.ToArray()));
-                badResults = false;
+                noProblemFound = false;
             }
 
-            if (badResults)
+            if (noProblemFound)
             {
                 textContents = AppendLine(textContents, Resource.NoCorrectiveActionsRadios);
             }
