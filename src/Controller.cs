@@ -48,8 +48,8 @@ namespace Pritatro.RmConfigModeReadinessHelper
                                                      radio.Radio.FirmwareVersion != null ? radio.Radio.FirmwareVersion : string.Empty, // radio firmware
                                                      radio.Radio.CurrentCodeplugVersion != null ? radio.Radio.CurrentCodeplugVersion : string.Empty,
                                                      radio.Radio.TemplateName != null ? radio.Radio.TemplateName : string.Empty,
-                                                     radio.AnalysisResult != null ? radio.AnalysisResult : null,
-                                                     radio.Radio.Comment != null ? radio.Radio.Comment : null));
+                                                     radio.AnalysisResult,
+                                                     radio.Radio.Comment));
                                                      
             }
             return resultRadios;

@@ -22,7 +22,7 @@ namespace Pritatro.RmConfigModeReadinessHelper.Diagnostics
         /// succeeds.
         /// </summary>
         private static readonly List<string> _sources =
-            new List<string>() { Resource.ProductName, "Application Error" };
+            new List<string>() { Resource.ProductName, ApplicationError };
 
         public static void InitializeEventLog()
         {

@@ -103,8 +103,6 @@ namespace Pritatro.RmConfigModeReadinessHelper.UI
                 }
                 else
                 {
-                    var sw = System.Diagnostics.Stopwatch.StartNew();
-
                     DbAnalysisResultHandlerForUi dbAnalysisResultHandler = new DbAnalysisResultHandlerForUi(resultsGrid);
                     // The handler binds the grid during this call, so it must run on the UI
                     // thread, as it does here.
@@ -113,9 +111,6 @@ namespace Pritatro.RmConfigModeReadinessHelper.UI
                     this.labelSeparator.Visible = true;
                     this.resultsLabel.Visible = true;
                     resultsText.Visible = true;
-
-                    sw.Stop();
-                    var executionTime = sw.Elapsed;
                 }
             }
             catch (Exception ex)

@@ -46,8 +46,7 @@ namespace Pritatro.RmConfigModeReadinessHelper.BusinessLogics.RecordAnalyzer
             // A missing status passes.
             if (jobStatus != null)
             {
-                JobStatus status = (JobStatus)jobStatus;
-                if (_ongoingJobs.Contains(status))
+                if (_ongoingJobs.Contains((JobStatus)jobStatus))
                 {
                     recordParser.Record.AnalysisResult.AddFailureReason(FailureReasons.HasOngoingJob, null);
                     isPassed = false;

@@ -56,7 +56,7 @@ namespace Pritatro.RmConfigModeReadinessHelper.BusinessLogics.RecordAnalyzer
                     recordParser.ProductFamilyCalculatedFromModelNumber = calculatedFamily;
                     // Every family whose model number matches no pattern fails here as
                     // unsupported.
-                    if (ProductFamily.None == (ProductFamily)recordParser.ProductFamilyCalculatedFromModelNumber)
+                    if (ProductFamily.None == calculatedFamily)
                     {
                         record.AnalysisResult.AddFailureReason(FailureReasons.ModelNotSupported, null);
                         isPassed = false;
